@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="employee.asmx.cs" Class="TestWebService.employee" %>
