@@ -172,13 +172,10 @@ namespace SqlServer
                         break;
                     case "UpdateEmployee":
                         employee = ReadEmployeeXml(parameters["@xml"]);
-                        List<object[]> rows = _employees.FindAll(row => row[0].Equals(int.Parse(Column(employee, "EmpID"))));
+                        object[] values = { int.Parse(Column(employee, "EmpID")), Column(employee, "EmpFirstName"), Column(employee, "EmpLastName"), Column(employee, "Country") };
+                        List<object[]> rows = _employees.FindAll(row => row[0].Equals(values[0]));
                         foreach (object[] row in rows)
-                        {
-                            row[1] = Column(employee, "EmpFirstName");
-                            row[2] = Column(employee, "EmpLastName");
-                            row[3] = Column(employee, "Country");
-                        }
+                            Array.Copy(values, 1, row, 1, 3);      // all columns or none, as one UPDATE
                         WriteDone(writer, 0xFF, 0x11, 0xC5, rows.Count);
                         break;
                     case "DeleteEmployee":
