@@ -3,7 +3,7 @@
 # 127.0.0.1:9000 and nginx on http://127.0.0.1:8080/; stays until Ctrl-C, then stops what it started.
 set -e
 cd "$(dirname "$0")"
-app=$PWD/002_TestWebService/src/TestWebService
+app=$PWD/src/TestWebService
 dotnet build "$app/TestWebService.csproj"
 dotnet build stubs/SqlServer/SqlServer.csproj
 run=$(mktemp -d)
