@@ -143,12 +143,9 @@ namespace CoreService
         {
             try
             {
-                string strXmlContent = null;
-
                 XmlDocument xmlDoc = XMLSerialization.FillXmlDocFromObject<EmployeeDO>(objEmpDO);
 
-                strXmlContent = xmlDoc.InnerXml;
-                return strXmlContent;
+                return xmlDoc.InnerXml;
 
             }
             catch
